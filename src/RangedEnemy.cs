@@ -1,0 +1,58 @@
+using UnityEngine;
+
+/// <summary>
+/// Ranged enemy that fires a bullet toward the player whenever it stands in its attack band and the
+/// cooldown has passed.
+/// </summary>
+public class RangedEnemy : Enemy
+{
+    private float timer;
+
+    [SerializeField] private float timeBetweenAttacks;
+    [SerializeField] private float attackSpeed;
+    [SerializeField] private int damage;
+    [SerializeField] private Transform shootPos;
+
+    private Transform player;
+    
+    [SerializeField] private float minMagnitude;
+    [SerializeField] private float maxMagnitude;
+    [SerializeField] private GameObject bulletPrefab;
+
+    public override void Start()
+    {
+        base.Start();
+        // Starting the timer full lets the first shot fire as soon as CanAttack holds.
+        timer = timeBetweenAttacks;
+        player = Player.Instance.transform; // Используем Transform вместо Vector2
+    }
+
+    public override void Update()
+    {
+        base.Update();
+        
+        if (isDead || Player.IsDead) return;
+        
+        timer += Time.deltaTime;
+        if (CanAttack() && timeBetweenAttacks <= timer)
+        {
+            timer = 0;
+            Shoot();
+        }
+    }
+
+    private void Shoot()
+    {
+        SoundManager.Instance.PlaySound(attackClip);
+        Vector2 direction = player.position - transform.position;
+        // Вычисляем угол в градусах
+        Quaternion rot = Quaternion.AngleAxis(Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg, Vector3.forward);
+        
+        // Adds to the raw quaternion z component, not to an angle in degrees, so the spread
+        // depends on the aim direction.
+        rot.z += Random.Range(minMagnitude, maxMagnitude);
+        
+        shootPos.rotation = rot;
+        Instantiate(bulletPrefab, shootPos.position, shootPos.rotation);
+    }
+}
