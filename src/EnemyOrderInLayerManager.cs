@@ -55,9 +55,8 @@ public class EnemyOrderInLayerManager:  MonoBehaviour
 
    IEnumerator SortRoutine()
    {
-      // The loop ends when the list goes empty, and only Start begins it. Enemies added after that
-      // are not sorted.
-      while (_enemySpR.Count>0)
+      // Runs for the manager's whole life, so enemies that come with later waves are sorted too.
+      while (true)
       {
          yield return new WaitForSeconds(1f);
          // Sorted with the highest Y first, so lower enemies get a higher order and are drawn in
@@ -65,7 +64,7 @@ public class EnemyOrderInLayerManager:  MonoBehaviour
          _enemySpR.Sort((a, b) => b.transform.position.y.CompareTo(a.transform.position.y));
          for (int i = 0; i < _enemySpR.Count; i++)
          {
-            _enemySpR[i].sortingOrder = -i;
+            _enemySpR[i].sortingOrder = i;
          }
       }
    }
