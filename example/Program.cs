@@ -46,7 +46,7 @@ public sealed class Session
                 case "hold":
                     Input.Hold(Number(1), Number(2));
                     break;
-                case "press" when Enum.TryParse(words[1], out KeyCode key) && key != KeyCode.None:
+                case "press" when Enum.TryParse(words[1], out KeyCode key) && key.ToString() == words[1] && key != KeyCode.None:
                     Input.Press(key);
                     Engine.Frame();
                     break;
