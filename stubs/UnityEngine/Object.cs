@@ -41,7 +41,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return Engine.ActiveObjects().SelectMany(go => go.components).OfType<T>().FirstOrDefault();
+            return Engine.ActiveComponents<T>().FirstOrDefault();
         }
     }
 

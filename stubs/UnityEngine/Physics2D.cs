@@ -78,7 +78,7 @@ namespace UnityEngine
 
         private static List<BoxCollider2D> Colliders()
         {
-            return Engine.ActiveObjects().SelectMany(go => go.components).OfType<BoxCollider2D>().Where(c => c.enabled).ToList();
+            return Engine.ActiveComponents<BoxCollider2D>().Where(c => c.enabled).ToList();
         }
 
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask)
@@ -92,7 +92,7 @@ namespace UnityEngine
         /// </summary>
         internal static void Step()
         {
-            foreach (var body in Engine.ActiveObjects().SelectMany(go => go.components).OfType<Rigidbody2D>().ToList())
+            foreach (var body in Engine.ActiveComponents<Rigidbody2D>())
             {
                 body.Step(Time.fixedDeltaTime);
             }
