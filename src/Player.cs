@@ -219,8 +219,9 @@ public class Player : PlayerInventory
         }
         UpdateHealthBar();
 
-        // Health is clamped at 0 above, so this equality catches every lethal hit.
-        if (health == 0)
+        // Health is clamped at 0 above, so this equality catches every lethal hit; a player who is
+        // already dying is not killed again.
+        if (health == 0 && !IsDead)
         {
             Dead();
         }
@@ -265,6 +266,7 @@ public class Player : PlayerInventory
             _spRenderer.color = new Color(_spRenderer.color.r, _spRenderer.color.g, _spRenderer.color.b, 1);
             _spRenderer.gameObject.SetActive(true);
             IsDead = false;
+            cntPoisonDamage = 0;
             InputBlock = false;
             isDashing = false;
             transform.position = menuController.respawnPoint.position;

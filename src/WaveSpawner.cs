@@ -102,6 +102,7 @@ public class WaveSpawner : MonoBehaviour
         }
         // Stays false if the loop exits early, which also keeps the exit portal locked.
         isSpawnFinished = true;
+        UpdateCounter(aliveEnemies);
     }
 
     private void Update()
@@ -126,13 +127,13 @@ public class WaveSpawner : MonoBehaviour
     }
 
     /// <summary>
-    /// Receives the full current count, not a change; reaching 0 advances the wave index exactly
-    /// once per call.
+    /// Receives the full current count, not a change; reaching 0 once the wave has finished
+    /// spawning advances the wave index exactly once per call.
     /// </summary>
     public void UpdateCounter(int correctCntEnemies)
     {
         aliveEnemies = correctCntEnemies;
-        if (aliveEnemies == 0)
+        if (aliveEnemies == 0 && isSpawnFinished)
         {
             waveText.gameObject.SetActive(false);
             enemyCounterText.gameObject.SetActive(false);

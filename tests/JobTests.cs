@@ -185,6 +185,9 @@ public class JobTests : GameTest
     {
         EnterZone(1);
         var spawner = Scene.Spawners[0];
+        // The first wave's second demon comes after the first one is killed.
+        spawner.Set("waves", new[] { new WaveSpawner.Wave { countEnemies = new[] { 2, 0, 0, 0 }, timeBetweenSpawns = 3 },
+            new WaveSpawner.Wave { countEnemies = new[] { 3, 0, 0, 0 }, timeBetweenSpawns = 0.2f } });
         FightWave(spawner);
         Assert.Empty(Tagged("Enemy"));
         Assert.Equal("60", Text("Coins"));
@@ -211,6 +214,13 @@ public class JobTests : GameTest
         Walk(-1, 0, 0.7f);
         Do("wait 3");
         Assert.Equal(0.6f, Health, 3);
+
+        // Hits that land while the player is dying don't kill them again.
+        Walk(1, 0, 0.7f);
+        Do("wait 8");
+        Assert.Single(Output.ToString().Split('\n'), line => line == "[sound] player_death");
+        Assert.False(Player.IsDead);
+        Assert.Equal(0.6f, Health, 3);
     }
 
     [Fact]
@@ -220,6 +230,8 @@ public class JobTests : GameTest
         EnterZone(2);
         Do("button CallWave", "wait 1.5");
         Player.CoinState(30);
+        // A bat's poison is still ticking when the player drowns.
+        Player.cntPoisonDamage = 3;
         Walk(0, 1, 1.4f);
         Assert.True(Player.IsDead);
         for (int frame = 0; frame < 600 && Position != Vector2.zero; frame++)
@@ -229,6 +241,7 @@ public class JobTests : GameTest
         Assert.Equal(0.6f, Health, 3);
         Assert.Equal("50", Text("Coins"));
         Do("wait 3");
+        Assert.Equal(0.6f, Health, 3);
         Assert.False(Player.IsDead);
         Assert.False(Player.InputBlock);
         Assert.Equal(Vector2.zero, (Vector2)Camera.main.transform.position);
