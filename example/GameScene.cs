@@ -284,8 +284,8 @@ public sealed class GameScene
     {
         var enemy = EnemyPrefab<T>(name, 6, 3, speed, health, 30);
         var shootPos = Obj("shootPos", 0.5f, 0, enemy.transform).transform;
-        return enemy.Set("timeBetweenAttacks", 5f).Set("shootPos", shootPos).Set("minMagnitude", -0.3f)
-            .Set("maxMagnitude", 0.3f).Set("bulletPrefab", bullet);
+        return enemy.Set("timeBetweenAttacks", 5f).Set("shootPos", shootPos).Set("minMagnitude", -20f)
+            .Set("maxMagnitude", 20f).Set("bulletPrefab", bullet);
     }
 
     private static GameObject Prefab(GameObject root) => Engine.Prefab(root);

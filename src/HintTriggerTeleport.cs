@@ -25,9 +25,9 @@ public class HintTriggerTeleport : MonoBehaviour
         float distance = Vector3.Distance(transform.position, player.position);
         isPlayerInRange = distance <= showDistance;
 
-        // Once shown on this visit the whole block is skipped, so after that the key no longer
-        // hides the hint. Only leaving range does.
-        if (isPlayerInRange && !isDisabled)
+        // Once shown on this visit the hint is not shown again until the player leaves range, and
+        // the key hides it.
+        if (isPlayerInRange)
         {
             
             if (Player.Instance.keyLvL >= keyLVL)

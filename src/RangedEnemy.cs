@@ -48,9 +48,8 @@ public class RangedEnemy : Enemy
         // Вычисляем угол в градусах
         Quaternion rot = Quaternion.AngleAxis(Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg, Vector3.forward);
         
-        // Adds to the raw quaternion z component, not to an angle in degrees, so the spread
-        // depends on the aim direction.
-        rot.z += Random.Range(minMagnitude, maxMagnitude);
+        // The spread is an angle in degrees around the aim, the same in every direction.
+        rot *= Quaternion.AngleAxis(Random.Range(minMagnitude, maxMagnitude), Vector3.forward);
         
         shootPos.rotation = rot;
         Instantiate(bulletPrefab, shootPos.position, shootPos.rotation);

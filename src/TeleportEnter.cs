@@ -21,7 +21,7 @@ public class TeleportEnter : MonoBehaviour
 
     private void Update()
     {
-        if (Player.IsDead) { return; }
+        if (Player.IsDead || Player.InputBlock) { return; }
         float distance = Vector2.Distance(portalEnter.position, playerTarget.position);
         // A cheap early exit when far away; the exact activation radius is checked only on key
         // press.

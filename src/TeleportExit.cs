@@ -21,7 +21,7 @@ public class TeleportExit : MonoBehaviour
 
     private void Update()
     {
-        if (Player.IsDead) { return; }
+        if (Player.IsDead || Player.InputBlock) { return; }
         float distance = Vector2.Distance(portalEnter.position, playerTarget.position);
         // Same two-stage distance check as the entry portal.
         if (distance > 3 * activationDistance)
