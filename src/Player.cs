@@ -244,8 +244,8 @@ public class Player : PlayerInventory
         // opens.
         while (_spRenderer.color.a > 0)
         {
-            var color = _spRenderer.color.a;
-            _spRenderer.color = new Color(_spRenderer.color.r, _spRenderer.color.g, _spRenderer.color.b, color - 0.1f);
+            var alpha = _spRenderer.color.a;
+            _spRenderer.color = new Color(_spRenderer.color.r, _spRenderer.color.g, _spRenderer.color.b, alpha - 0.1f);
             yield return new WaitForSeconds(0.07f);
         }
         menuController.ShowDeathScreen();

@@ -8,13 +8,13 @@ public class ScreenFader : MonoBehaviour
     public float fadeDuration = 1.5f;
 
     /// <summary>
-    /// onMidFade runs at full black, then the screen holds for waitTi seconds before clearing.
+    /// onMidFade runs at full black, then the screen holds for waitTime seconds before clearing.
     /// </summary>
-    public IEnumerator FadeOutIn(System.Action onMidFade, float waitTi = 0f)
+    public IEnumerator FadeOutIn(System.Action onMidFade, float waitTime = 0f)
     {
         yield return Fade(0f, 1f);          // Затемнение
         onMidFade?.Invoke();                // Эффект в середине
-        yield return new WaitForSeconds(waitTi);
+        yield return new WaitForSeconds(waitTime);
         yield return Fade(1f, 0f);          // Осветление
     }
 

@@ -104,44 +104,44 @@ public class Shop : MonoBehaviour
         switch (index)
         {
             case 0:
-                Deal1();
+                BuyShotgun();
                 break;
             case 1:
-                Deal2();
+                BuyRifle();
                 break;
             case 2:
-                Deal3();
+                UnlockDash();
                 break;
             case 3:
-                Deal4();
+                UnlockDashImmunity();
                 break;
             case 4:
-                Deal5();
+                RestoreHealth();
                 break;
         }
     }
 
-    void Deal1()
+    void BuyShotgun()
     {
         Debug.Log("Дробовик активирован");
         player.AddGun(3);
     }
-    void Deal2()
+    void BuyRifle()
     {
         Debug.Log("Винтовка активирован");
         player.AddGun(1);
     }
-    void Deal3()
+    void UnlockDash()
     {
         Debug.Log("Открыт рывок");
         player.UpdDashLvL();
     }
-    void Deal4()
+    void UnlockDashImmunity()
     {
         Debug.Log("Открыт рывок с неуязвимостью");
         player.UpdDashLvL();
     }
-    void Deal5()
+    void RestoreHealth()
     {
         Debug.Log("Востановление HP");
         player.Heal();
