@@ -276,8 +276,8 @@ public class Player : PlayerInventory
 
     public void UpdateHealthBar()
     {
-        // Both sides are cast so integer division does not turn every partial value into 0.
-        healthSlider.value = (float)health/(float)_maxHealth;
+        // The cast keeps integer division from turning every partial value into 0.
+        healthSlider.value = (float)health/_maxHealth;
     }
     void HandleGunInput()
     {

@@ -31,9 +31,7 @@ public class TeleportEnter : MonoBehaviour
         }
         if (Input.GetKeyDown(KeyCode.Return) && CanTeleport())
         {
-            var distancecheck = Vector2.Distance(portalEnter.position, playerTarget.position);
-            
-            if (distancecheck <= activationDistance)
+            if (distance <= activationDistance)
             {
                 StartCoroutine(TeleportRoutine());
             }

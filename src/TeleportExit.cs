@@ -30,9 +30,7 @@ public class TeleportExit : MonoBehaviour
         }
         if (Input.GetKeyDown(KeyCode.Return) && CanTeleport())
         {
-            var distancecheck = Vector2.Distance(portalEnter.position, playerTarget.position);
-
-            if (distancecheck <= activationDistance)
+            if (distance <= activationDistance)
             { 
                 StartCoroutine(TeleportRoutine());
             }

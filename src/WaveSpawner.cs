@@ -92,8 +92,7 @@ public class WaveSpawner : MonoBehaviour
             if (!_player)
                 yield break;
 
-            var enemy = enemiesIndexes[i];
-            var randomEnemy = enemies[enemy];
+            var randomEnemy = enemies[enemiesIndexes[i]];
             var randomPoint = spawnPoints[UnityEngine.Random.Range(0, spawnPoints.Length)];
             Instantiate(spawnParticle, randomPoint.position, Quaternion.identity);
             Instantiate(randomEnemy, randomPoint.position, Quaternion.identity);
