@@ -12,14 +12,14 @@ public class HintTrigger : MonoBehaviour
     [SerializeField] public KeyCode keyToShow = KeyCode.E; // Клавиша, чтобы закрыть UI
 
     private bool isPlayerInRange;
-    private bool isDisabled;
+    private bool wasShown;
 
     void Update()
     {
         if (Player.IsDead)
         {
             // Clearing this on death lets the hint show again after respawn.
-            isDisabled = false;
+            wasShown = false;
             return;
         }
         float distance = Vector3.Distance(transform.position, player.position);
@@ -28,12 +28,11 @@ public class HintTrigger : MonoBehaviour
         if (isPlayerInRange)
         {
             // Игрок вошёл в радиус — показать UI, если не было закрыто
-            if (!hintUI.activeSelf && !isDisabled)
+            if (!hintUI.activeSelf && !wasShown)
             {
                 hintUI.SetActive(true);
-                // This flag means the hint was already shown on this visit, so hiding it with the
-                // key does not bring it back.
-                isDisabled = true; // теперь ждём, чтобы закрыть
+                // Hiding it with the key does not bring it back on this visit.
+                wasShown = true; // теперь ждём, чтобы закрыть
             }
 
             // Если нажали кнопку — закрыть UI
@@ -45,14 +44,14 @@ public class HintTrigger : MonoBehaviour
         else
         {
             // Игрок вышел — сбросить, чтобы при возвращении снова показывалось
-            if (isDisabled)
+            if (wasShown)
             {
                 if (hintUI.activeSelf)
                 {
                     hintUI.SetActive(false);
                 }
                 // Leaving range resets the flag, so the hint shows again on return.
-                isDisabled = false;
+                wasShown = false;
             }
         }
     }

@@ -13,13 +13,13 @@ public class HintTriggerTeleport : MonoBehaviour
     [SerializeField] public KeyCode keyToShow = KeyCode.Return; // Клавиша, чтобы закрыть UI
 
     private bool isPlayerInRange;
-    private bool isDisabled;
+    private bool wasShown;
 
     void Update()
     {
         if (Player.IsDead)
         {
-            isDisabled = false;
+            wasShown = false;
             return;
         }
         float distance = Vector3.Distance(transform.position, player.position);
@@ -32,7 +32,7 @@ public class HintTriggerTeleport : MonoBehaviour
             
             if (Player.Instance.keyLvL >= keyLVL)
             {
-                if (!hintUI.activeSelf && !isDisabled)
+                if (!hintUI.activeSelf && !wasShown)
                 {
                     GameObject spawnerObj = null;
 
@@ -54,7 +54,7 @@ public class HintTriggerTeleport : MonoBehaviour
                         if (spawner.isSpawnFinished && spawner.aliveEnemies == 0)
                         {
                             hintUI.SetActive(true);
-                            isDisabled = true;
+                            wasShown = true;
                         }
                     }
                     else
@@ -62,7 +62,7 @@ public class HintTriggerTeleport : MonoBehaviour
                         // With no active spawner no clearing is needed, and the hint shows
                         // straight away.
                         hintUI.SetActive(true);
-                        isDisabled = true;
+                        wasShown = true;
                     }
                 }
 
@@ -78,13 +78,13 @@ public class HintTriggerTeleport : MonoBehaviour
         // Leaving range resets the flag and hides the hint, so it shows again on return.
         if (!isPlayerInRange)
         {
-            if (isDisabled)
+            if (wasShown)
             {
                 if (hintUI.activeSelf)
                 {
                     hintUI.SetActive(false);
                 }
-                isDisabled = false;
+                wasShown = false;
             }
         }
     }
